@@ -162,7 +162,7 @@ namespace Web_Practice5_Template.Controllers
                 var file = Request.Files[i];
                 var filename = System.IO.Path.GetFileName(file.FileName);
                 pic = filename.ToString();                
-                file.SaveAs(Server.MapPath("~\\ServiceFiles\\" + filename));
+                file.SaveAs(Server.MapPath("~/ServiceFiles/" + filename));
             }
             s.picture = pic;
             ent.Services.Add(s);
@@ -200,7 +200,7 @@ namespace Web_Practice5_Template.Controllers
                 var file = Request.Files[i];
                 var filename = System.IO.Path.GetFileName(file.FileName);
                 pic = filename.ToString();
-                file.SaveAs(Server.MapPath("~\\ServiceFiles\\" + filename));
+                file.SaveAs(Server.MapPath("~/ServiceFiles/" + filename));
             }
 
             ser.name = edittedName;
@@ -382,7 +382,7 @@ namespace Web_Practice5_Template.Controllers
                 var file = Request.Files[i];
                 var filename = System.IO.Path.GetFileName(file.FileName);
                 pic = filename.ToString();
-                file.SaveAs(Server.MapPath("~\\Managers\\" + filename));
+                file.SaveAs(Server.MapPath("~/Managers/" + filename));
             }
             mgr.picture = pic;
             ent.AboutUs.Add(mgr);
@@ -426,7 +426,7 @@ namespace Web_Practice5_Template.Controllers
             return View(obj);
         }
 
-        [HttpGet]
+        [HttpPost]
         public ActionResult SaveEditedManagerInfo(AboutU mgr)
         {
             string pic = "";
@@ -436,7 +436,7 @@ namespace Web_Practice5_Template.Controllers
                 var file = Request.Files[i];
                 var filename = System.IO.Path.GetFileName(file.FileName);
                 pic = filename.ToString();
-                file.SaveAs(Server.MapPath("~\\Managers\\" + filename));
+                file.SaveAs(Server.MapPath("~/Managers/" + filename));
             }
 
             obj.name = mgr.name;

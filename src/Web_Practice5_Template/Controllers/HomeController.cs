@@ -133,7 +133,7 @@ namespace Web_Practice5_Template.Controllers
                 var file = Request.Files[i];
                 var fileNames = Path.GetFileName(file.FileName);
                 fileName =fileNames.ToString();
-                file.SaveAs(Server.MapPath("~\\ContactFiles\\" + fileNames));
+                file.SaveAs(Server.MapPath("~/ContactFiles/" + fileNames));
             }
             c.file = fileName;
             ent.ContactUs.Add(c);
@@ -161,7 +161,7 @@ namespace Web_Practice5_Template.Controllers
                 var file = Request.Files[i];
                 var fileNames = Path.GetFileName(file.FileName);
                 filename = fileNames.ToString();
-                file.SaveAs(Server.MapPath("~\\ProfileImages\\" + fileNames));
+                file.SaveAs(Server.MapPath("~/ProfileImages/" + fileNames));
             }
             u.profile = filename;
             u.fname = usr.fname;
@@ -189,7 +189,7 @@ namespace Web_Practice5_Template.Controllers
         }
         public string isAlreadyAvailable(string email, string uname)
         {
-            User usr = ent.Users.First(x => x.email.Equals(email) || x.uname.Equals(uname));
+            User usr = ent.Users.FirstOrDefault(x => x.email.Equals(email) || x.uname.Equals(uname));
             if (usr!=null)
                 return "true";
             return "false";
@@ -247,7 +247,7 @@ namespace Web_Practice5_Template.Controllers
                 var file = Request.Files[i];
                 var fileNames = Path.GetFileName(file.FileName);
                 fileName = fileNames.ToString();
-                file.SaveAs(Server.MapPath("~\\ProfileImages\\" + fileNames));
+                file.SaveAs(Server.MapPath("~/ProfileImages/" + fileNames));
             }
             user.profile = fileName;
             ent.SaveChanges();
@@ -315,7 +315,7 @@ namespace Web_Practice5_Template.Controllers
                 var file = Request.Files[i];
                 var fileNames = Path.GetFileName(file.FileName);
                 filename = fileNames.ToString();
-                file.SaveAs(Server.MapPath("~\\PostFiles\\" + fileNames));
+                file.SaveAs(Server.MapPath("~/PostFiles/" + fileNames));
             }
             
             u = (User)Session["user"];

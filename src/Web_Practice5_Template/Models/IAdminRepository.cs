@@ -1,0 +1,6 @@
+namespace Web_Practice5_Template.Models
+{
+    interface IAdminRepository
+    {
+    }
+}
