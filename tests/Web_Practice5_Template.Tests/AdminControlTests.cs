@@ -55,7 +55,10 @@ public class AdminControlTests
         var id = Site.Id(admin.Get("/AdminControl/UpdateService"), "/AdminControl/EditService/", "Bonds");
         Assert.Contains("Prize bonds</textarea>", admin.Get("/AdminControl/EditService/" + id));
         Assert.Contains("Gold bonds", admin.Post("/AdminControl/SaveEditService/" + id, "name", "Gold bonds", "description", "Gold", "@picture", "gold.png"));
-        Assert.Contains("/ServiceFiles/gold.png", admin.Get("/Home/Services"));
+        var picture = Site.Picture(admin.Get("/Home/DisplayService/" + id), "ServiceFiles");
+        Assert.Equal(Site.Upload, admin.Get(picture));
+        admin.Post("/AdminControl/SaveEditService/" + id, "name", "Gold bonds", "description", "Gold", "@picture", "");
+        Assert.Contains(picture, admin.Get("/Home/DisplayService/" + id));
         Site.SignedIn("rabia").Post("/Home/Comment/" + id, "comment", "Rabia likes gold");
         admin.Get("/AdminControl/DeleteService/" + id);
         Assert.DoesNotContain("Gold bonds", admin.Get("/AdminControl/RemoveService"));
@@ -101,13 +104,16 @@ public class AdminControlTests
     {
         Assert.Contains("/AdminControl/AddManager", admin.Get("/AdminControl/AddNewManager"));
         Assert.Contains("A new Manager has been added.", admin.Post("/AdminControl/AddManager", "name", "Mr Rauf", "qualification", "MBA", "rank", "Head", "contact", "0300", "description", "Runs the bank", "@picture", "rauf.png"));
-        Assert.Contains("Mr Rauf", admin.Get("/Home/About"));
+        var about = admin.Get("/Home/About");
+        Assert.Contains("Mr Rauf", about);
+        var picture = Site.Picture(about, "Managers");
+        Assert.Equal(Site.Upload, admin.Get(picture));
         var id = Site.Id(admin.Get("/AdminControl/EditManagerInfo"), "/AdminControl/DisplayToEditManagerInfo/", "Mr Rauf");
         Assert.Contains("value=\"MBA\"", admin.Get("/AdminControl/DisplayToEditManagerInfo/" + id));
-        admin.Post("/AdminControl/SaveEditedManagerInfo", "Id", id.ToString(), "name", "Dr Rauf", "qualification", "PhD", "rank", "Head", "contact", "0300", "description", "Runs it", "@picture", "drrauf.png");
-        var about = admin.Get("/Home/About");
+        admin.Post("/AdminControl/SaveEditedManagerInfo", "Id", id.ToString(), "name", "Dr Rauf", "qualification", "PhD", "rank", "Head", "contact", "0300", "description", "Runs it", "@picture", "");
+        about = admin.Get("/Home/About");
         Assert.Contains("Dr Rauf", about);
-        Assert.Contains("/Managers/drrauf.png", about);
+        Assert.Contains(picture, about);
         admin.Get("/AdminControl/DeleteManager/" + id);
         Assert.DoesNotContain("Dr Rauf", admin.Get("/AdminControl/RemoveManager"));
     }

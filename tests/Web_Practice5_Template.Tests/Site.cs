@@ -19,13 +19,21 @@ public class Site
 
     public string Get(string path) => Read(client.GetAsync(path));
 
-    // Posts a form of name, value pairs; a name starting with @ sends its value as that field's file.
+    // What every uploaded file holds: text that a server running it as a page would turn into 42.
+    public const string Upload = "<%= 6 * 7 %>";
+
+    // Posts a form of name, value pairs; a name starting with @ sends Upload as that field's file named
+    // by its value, or, for "", the empty file part a browser sends when no file is chosen.
     public string Post(string path, params string[] fields)
     {
         var form = new MultipartFormDataContent();
         for (int i = 0; i < fields.Length; i += 2)
             if (fields[i].StartsWith('@'))
-                form.Add(new ByteArrayContent("picture"u8.ToArray()), fields[i][1..], fields[i + 1]);
+            {
+                var file = new ByteArrayContent(fields[i + 1] == "" ? [] : System.Text.Encoding.UTF8.GetBytes(Upload));
+                file.Headers.Add("Content-Disposition", $"form-data; name=\"{fields[i][1..]}\"; filename=\"{fields[i + 1]}\"");
+                form.Add(file);
+            }
             else
                 form.Add(new StringContent(fields[i + 1]), fields[i]);
         return Read(client.PostAsync(path, form));
@@ -54,6 +62,9 @@ public class Site
         var m = Regex.Match(page, $@"{link}(\d+)[^\n]*{Regex.Escape(text)}|{Regex.Escape(text)}[^\n]*{link}(\d+)");
         return int.Parse(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value);
     }
+
+    // The address of the first file in folder that page shows.
+    public static string Picture(string page, string folder) => Regex.Match(page, $"/{folder}/[^\"]+").Value;
 
     // The rows of a table as the stand-in database stores them (SITE_DATA: the site's App_Data).
     public static string Stored(string table)

@@ -160,7 +160,8 @@ namespace Web_Practice5_Template.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 var file = Request.Files[i];
-                var filename = System.IO.Path.GetFileName(file.FileName);
+                if (file.ContentLength == 0) continue;
+                var filename = Guid.NewGuid() + System.IO.Path.GetExtension(file.FileName);
                 pic = filename.ToString();                
                 file.SaveAs(Server.MapPath("~/ServiceFiles/" + filename));
             }
@@ -198,14 +199,15 @@ namespace Web_Practice5_Template.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 var file = Request.Files[i];
-                var filename = System.IO.Path.GetFileName(file.FileName);
+                if (file.ContentLength == 0) continue;
+                var filename = Guid.NewGuid() + System.IO.Path.GetExtension(file.FileName);
                 pic = filename.ToString();
                 file.SaveAs(Server.MapPath("~/ServiceFiles/" + filename));
             }
 
             ser.name = edittedName;
             ser.description = edittedDesc;
-            ser.picture = pic;
+            if (pic != "") ser.picture = pic;
 
             ent.SaveChanges();
             ArrayList a = new ArrayList();
@@ -380,7 +382,8 @@ namespace Web_Practice5_Template.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 var file = Request.Files[i];
-                var filename = System.IO.Path.GetFileName(file.FileName);
+                if (file.ContentLength == 0) continue;
+                var filename = Guid.NewGuid() + System.IO.Path.GetExtension(file.FileName);
                 pic = filename.ToString();
                 file.SaveAs(Server.MapPath("~/Managers/" + filename));
             }
@@ -434,7 +437,8 @@ namespace Web_Practice5_Template.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 var file = Request.Files[i];
-                var filename = System.IO.Path.GetFileName(file.FileName);
+                if (file.ContentLength == 0) continue;
+                var filename = Guid.NewGuid() + System.IO.Path.GetExtension(file.FileName);
                 pic = filename.ToString();
                 file.SaveAs(Server.MapPath("~/Managers/" + filename));
             }
@@ -444,7 +448,7 @@ namespace Web_Practice5_Template.Controllers
             obj.rank = mgr.rank;
             obj.contact = mgr.contact;
             obj.description = mgr.description;
-            obj.picture = pic;
+            if (pic != "") obj.picture = pic;
             ent.SaveChanges();
             ArrayList a = new ArrayList();
             foreach(var x in ent.AboutUs.Select(x => x))

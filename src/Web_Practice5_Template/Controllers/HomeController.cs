@@ -131,7 +131,8 @@ namespace Web_Practice5_Template.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 var file = Request.Files[i];
-                var fileNames = Path.GetFileName(file.FileName);
+                if (file.ContentLength == 0) continue;
+                var fileNames = Guid.NewGuid() + Path.GetExtension(file.FileName);
                 fileName =fileNames.ToString();
                 file.SaveAs(Server.MapPath("~/ContactFiles/" + fileNames));
             }
@@ -155,15 +156,17 @@ namespace Web_Practice5_Template.Controllers
         public ActionResult SaveProfileInfo(User usr)
         {
             string filename = "";
+            usr.Id = ((User)Session["user"]).Id;
             User u = (ent.Users.First(x => x.Id == usr.Id));
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 var file = Request.Files[i];
-                var fileNames = Path.GetFileName(file.FileName);
+                if (file.ContentLength == 0) continue;
+                var fileNames = Guid.NewGuid() + Path.GetExtension(file.FileName);
                 filename = fileNames.ToString();
                 file.SaveAs(Server.MapPath("~/ProfileImages/" + fileNames));
             }
-            u.profile = filename;
+            if (filename != "") u.profile = filename;
             u.fname = usr.fname;
             u.lname = usr.lname;
            
@@ -245,11 +248,12 @@ namespace Web_Practice5_Template.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 var file = Request.Files[i];
-                var fileNames = Path.GetFileName(file.FileName);
+                if (file.ContentLength == 0) continue;
+                var fileNames = Guid.NewGuid() + Path.GetExtension(file.FileName);
                 fileName = fileNames.ToString();
                 file.SaveAs(Server.MapPath("~/ProfileImages/" + fileNames));
             }
-            user.profile = fileName;
+            if (fileName != "") user.profile = fileName;
             ent.SaveChanges();
        
             User a = (ent.Users.First(x => x.Id == u.Id));
@@ -313,7 +317,8 @@ namespace Web_Practice5_Template.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 var file = Request.Files[i];
-                var fileNames = Path.GetFileName(file.FileName);
+                if (file.ContentLength == 0) continue;
+                var fileNames = Guid.NewGuid() + Path.GetExtension(file.FileName);
                 filename = fileNames.ToString();
                 file.SaveAs(Server.MapPath("~/PostFiles/" + fileNames));
             }
@@ -353,7 +358,7 @@ namespace Web_Practice5_Template.Controllers
             try
             {
 
-                Account account = ent.Accounts.First(x => x.AccountNo == ac && x.phoneNo.Equals(pno));
+                Account account = ent.Accounts.First(x => x.AccountNo == ac && x.phoneNo.Equals(pno) && x.userId == u.Id);
                 if (account != null && (account.amount < amount)&&(account.amount!=null))
                 {
                     ViewBag.Message = "You don't have enough amount to withdraw.";
@@ -364,6 +369,13 @@ namespace Web_Practice5_Template.Controllers
                 if (account != null && amount > 10000)
                 {
                     ViewBag.Message = "You can't withdraw more than RS. 10000 at a time.";
+
+                    return View("Withdraw");
+
+                }
+                if (account != null && amount < 0)
+                {
+                    ViewBag.Message = "You can't withdraw a negative amount.";
 
                     return View("Withdraw");
 
@@ -428,6 +440,8 @@ namespace Web_Practice5_Template.Controllers
             {
                 Account mineAc = ent.Accounts.First(x => x.userId == mine.Id);
                 Account friendAc = ent.Accounts.First(x => x.userId == f_id);
+                if (amount < 0 || mineAc.amount < amount)
+                    throw new InvalidOperationException();
 
                 mineAc.amount -= amount;
                 friendAc.amount += amount;
@@ -451,6 +465,7 @@ namespace Web_Practice5_Template.Controllers
             }
             catch (Exception)
             {
+                ViewBag.Message = "The transfer failed: you or your friend has no account, or you don't have enough amount.";
                 ArrayList fAccounts = new ArrayList();
                 foreach (var items in ent.Friends.Where(x => x.myId == mine.Id))
                 {
@@ -584,7 +599,8 @@ namespace Web_Practice5_Template.Controllers
         public ActionResult SearchFriends(User u)
         {
             ArrayList f = new ArrayList();
-            foreach (var items in ent.Users.Select(x => x).Where(x=>x.fname.Contains(u.fname.ToString().ToUpper())||x.lname.Contains(u.fname.ToString().ToUpper())||x.email.Equals(u.email)))
+            string name = u.fname == null ? null : u.fname.ToUpper();
+            foreach (var items in ent.Users.Select(x => x).Where(x=>x.fname.Contains(name)||x.lname.Contains(name)||x.email.Equals(u.email)))
             {
                 f.Add(items);
             }
