@@ -45,7 +45,6 @@ namespace Web_Practice5_Template.Controllers
         public ActionResult AddNewUser(User u)
         {
             ViewBag.Title = "UBL-Add New User";
-            User newUser = new User();
             try
             {
                 User user = ent.Users.First(x => (x.email.Equals(u.email) || x.uname.Equals(u.uname)));
@@ -161,9 +160,8 @@ namespace Web_Practice5_Template.Controllers
             {
                 var file = Request.Files[i];
                 if (file.ContentLength == 0) continue;
-                var filename = Guid.NewGuid() + System.IO.Path.GetExtension(file.FileName);
-                pic = filename.ToString();                
-                file.SaveAs(Server.MapPath("~/ServiceFiles/" + filename));
+                pic = Guid.NewGuid() + System.IO.Path.GetExtension(file.FileName);
+                file.SaveAs(Server.MapPath("~/ServiceFiles/" + pic));
             }
             s.picture = pic;
             ent.Services.Add(s);
@@ -200,9 +198,8 @@ namespace Web_Practice5_Template.Controllers
             {
                 var file = Request.Files[i];
                 if (file.ContentLength == 0) continue;
-                var filename = Guid.NewGuid() + System.IO.Path.GetExtension(file.FileName);
-                pic = filename.ToString();
-                file.SaveAs(Server.MapPath("~/ServiceFiles/" + filename));
+                pic = Guid.NewGuid() + System.IO.Path.GetExtension(file.FileName);
+                file.SaveAs(Server.MapPath("~/ServiceFiles/" + pic));
             }
 
             ser.name = edittedName;
@@ -232,8 +229,6 @@ namespace Web_Practice5_Template.Controllers
         public ActionResult DeleteService(int id)
         {
             var obj = ent.Services.First(x => x.Id == id);
-
-            ArrayList array = new ArrayList();
 
             var remove = ent.ServiceComments.Where(x => x.serviceId == id);
 
@@ -354,8 +349,6 @@ namespace Web_Practice5_Template.Controllers
         {
             var obj = ent.Posts.First(x => x.Id == id);
 
-            ArrayList array = new ArrayList();
-
             var remove = ent.PostComments.Where(x => x.postId == id);
 
             foreach (PostComment sc in remove)
@@ -383,9 +376,8 @@ namespace Web_Practice5_Template.Controllers
             {
                 var file = Request.Files[i];
                 if (file.ContentLength == 0) continue;
-                var filename = Guid.NewGuid() + System.IO.Path.GetExtension(file.FileName);
-                pic = filename.ToString();
-                file.SaveAs(Server.MapPath("~/Managers/" + filename));
+                pic = Guid.NewGuid() + System.IO.Path.GetExtension(file.FileName);
+                file.SaveAs(Server.MapPath("~/Managers/" + pic));
             }
             mgr.picture = pic;
             ent.AboutUs.Add(mgr);
@@ -438,9 +430,8 @@ namespace Web_Practice5_Template.Controllers
             {
                 var file = Request.Files[i];
                 if (file.ContentLength == 0) continue;
-                var filename = Guid.NewGuid() + System.IO.Path.GetExtension(file.FileName);
-                pic = filename.ToString();
-                file.SaveAs(Server.MapPath("~/Managers/" + filename));
+                pic = Guid.NewGuid() + System.IO.Path.GetExtension(file.FileName);
+                file.SaveAs(Server.MapPath("~/Managers/" + pic));
             }
 
             obj.name = mgr.name;
@@ -450,11 +441,6 @@ namespace Web_Practice5_Template.Controllers
             obj.description = mgr.description;
             if (pic != "") obj.picture = pic;
             ent.SaveChanges();
-            ArrayList a = new ArrayList();
-            foreach(var x in ent.AboutUs.Select(x => x))
-            {
-                a.Add(x);
-            }
             return View("EditManagerInfo", ent.AboutUs.ToList());
         }
 

@@ -132,9 +132,8 @@ namespace Web_Practice5_Template.Controllers
             {
                 var file = Request.Files[i];
                 if (file.ContentLength == 0) continue;
-                var fileNames = Guid.NewGuid() + Path.GetExtension(file.FileName);
-                fileName =fileNames.ToString();
-                file.SaveAs(Server.MapPath("~/ContactFiles/" + fileNames));
+                fileName = Guid.NewGuid() + Path.GetExtension(file.FileName);
+                file.SaveAs(Server.MapPath("~/ContactFiles/" + fileName));
             }
             c.file = fileName;
             ent.ContactUs.Add(c);
@@ -162,9 +161,8 @@ namespace Web_Practice5_Template.Controllers
             {
                 var file = Request.Files[i];
                 if (file.ContentLength == 0) continue;
-                var fileNames = Guid.NewGuid() + Path.GetExtension(file.FileName);
-                filename = fileNames.ToString();
-                file.SaveAs(Server.MapPath("~/ProfileImages/" + fileNames));
+                filename = Guid.NewGuid() + Path.GetExtension(file.FileName);
+                file.SaveAs(Server.MapPath("~/ProfileImages/" + filename));
             }
             if (filename != "") u.profile = filename;
             u.fname = usr.fname;
@@ -219,7 +217,7 @@ namespace Web_Practice5_Template.Controllers
 
                     ViewBag.Title = "UBL-" + usr.fname + usr.lname;
                     Session["user"] = usr;
-                    return View("UserProfile", (User)Session["user"]);
+                    return View("UserProfile", Session["user"]);
                 }
             }
             Session["user"] = null;
@@ -249,9 +247,8 @@ namespace Web_Practice5_Template.Controllers
             {
                 var file = Request.Files[i];
                 if (file.ContentLength == 0) continue;
-                var fileNames = Guid.NewGuid() + Path.GetExtension(file.FileName);
-                fileName = fileNames.ToString();
-                file.SaveAs(Server.MapPath("~/ProfileImages/" + fileNames));
+                fileName = Guid.NewGuid() + Path.GetExtension(file.FileName);
+                file.SaveAs(Server.MapPath("~/ProfileImages/" + fileName));
             }
             if (fileName != "") user.profile = fileName;
             ent.SaveChanges();
@@ -313,17 +310,15 @@ namespace Web_Practice5_Template.Controllers
         public ActionResult MakeAPost(Post p)
         {
             string filename = "";
-            User u = new User();
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 var file = Request.Files[i];
                 if (file.ContentLength == 0) continue;
-                var fileNames = Guid.NewGuid() + Path.GetExtension(file.FileName);
-                filename = fileNames.ToString();
-                file.SaveAs(Server.MapPath("~/PostFiles/" + fileNames));
+                filename = Guid.NewGuid() + Path.GetExtension(file.FileName);
+                file.SaveAs(Server.MapPath("~/PostFiles/" + filename));
             }
             
-            u = (User)Session["user"];
+            User u = (User)Session["user"];
 
             p.userId = u.Id;
             p.picture = filename;
@@ -616,12 +611,6 @@ namespace Web_Practice5_Template.Controllers
             f.friendId = id;
             ent.Friends.Add(f);
             ent.SaveChanges();
-
-            ArrayList f1 = new ArrayList();
-            foreach (var items in ent.Users.Select(x => x))
-            {
-                f1.Add(items);
-            }
 
             User users = ent.Users.First(x => x.Id == id);
             ViewBag.FriendName = users.fname+" "+users.lname;
